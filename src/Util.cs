@@ -132,10 +132,10 @@ public class Util
     {
         // Only exactly 1 takes the singular form, so 0 prints "0 Days"; higher units are shown
         // with the next one down, for example "1 Day 3 Hours".
-        string days = timeSpan.Days + " Day" + (timeSpan.Days > 1 ? "s" : string.Empty);
-        string hours = timeSpan.Hours + " Hour" + (timeSpan.Hours > 1 ? "s" : string.Empty);
-        string minutes = timeSpan.Minutes + " Min" + (timeSpan.Minutes > 1 ? "s" : string.Empty);
-        string seconds = timeSpan.Seconds + " Sec" + (timeSpan.Seconds > 1 ? "s" : string.Empty);
+        string days = timeSpan.Days + " Day" + (timeSpan.Days != 1 ? "s" : string.Empty);
+        string hours = timeSpan.Hours + " Hour" + (timeSpan.Hours != 1 ? "s" : string.Empty);
+        string minutes = timeSpan.Minutes + " Min" + (timeSpan.Minutes != 1 ? "s" : string.Empty);
+        string seconds = timeSpan.Seconds + " Sec" + (timeSpan.Seconds != 1 ? "s" : string.Empty);
 
         if (timeSpan.Days > 0)
         {
@@ -239,11 +239,10 @@ public class Util
 
     public static float ClampAngle(float angle, float from, float to)
     {
-        // Maps angles over 180 to 360 - angle, which folds them back to the positive side rather
-        // than making them negative.
+        // Maps angles over 180 to negative ones, so the clamp works across 0.
         if (angle > 180)
         {
-            angle = 360 - angle;
+            angle = angle - 360;
         }
 
         angle = Mathf.Clamp(angle, from, to);

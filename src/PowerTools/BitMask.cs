@@ -68,7 +68,7 @@ namespace PowerTools
             string txt = string.Empty;
             for (int n = 0; n < m_masks.Length*32; ++n)
             {
-                txt += (GetAt(n) == true) ? '0' : '1';
+                txt += (GetAt(n) == true) ? '1' : '0';
             }
 
             return txt;
