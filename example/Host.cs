@@ -14,8 +14,10 @@ public static class Host
 {
     public const float c_frame = 1f / 30f;
 
+    /// <summary>Runs are repeatable: the random numbers start from a fixed seed.</summary>
     public static void Start()
     {
+        UnityEngine.Random.InitState(1);
         Assets.Make();
         Scenes.Register();
         SceneManager.LoadScene("Splash");

@@ -45,7 +45,7 @@ public class AudioManager : Singleton<AudioManager>
         }
         m_lastPlayed[cue] = Time.unscaledTime;
 
-        AudioSource source = new GameObject(cue.name, typeof(AudioSource)).GetComponent<AudioSource>();
+        AudioSource source = new GameObject(cue.name + "Source", typeof(AudioSource)).GetComponent<AudioSource>();
         source.transform.SetParent(transform, false);
         if (emitter)
         {
