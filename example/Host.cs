@@ -49,6 +49,7 @@ public static class Host
     {
         return UnityEngine.Object.FindObjectsOfType<Button>()
             .Where(b => b.name == name || b.GetComponentsInChildren<Text>().Any(t => t.text.Trim(' ', '/', '-', '.') == name))
+            .OrderBy(b => b.name == name ? 0 : 1)
             .Select(b => b.gameObject).FirstOrDefault();
     }
 

@@ -121,12 +121,7 @@ public class UtilTests : World
         Util.BroadcastAllGameObjects("Ping", "!");
         Assert.Equal(new[] { "Root!", "Child!", "GrandChild!" }, Receiver.s_heard);
 
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        Util.PrintSceneHierarchy();
-        Console.SetOut(console);
-        Assert.Contains("Root\n  Child\n    GrandChild\n", output.ToString());
+        Assert.Contains("Root\n  Child\n    GrandChild\n", Output(Util.PrintSceneHierarchy));
 
         Assert.True(Util.TryParseEnum("male", false, out Gender gender));
         Assert.Equal(Gender.MALE, gender);

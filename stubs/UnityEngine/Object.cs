@@ -273,9 +273,13 @@ namespace UnityEngine
             Engine.Send(GetComponentsInChildren<Transform>().Select(t => t.gameObject), methodName, parameter, options);
         }
 
+        /// <summary>The first active object of that name, or at that path ("Parent/Child").</summary>
         public static GameObject Find(string name)
         {
-            return Engine.s_objects.FirstOrDefault(go => go.name == name && go.activeInHierarchy && go);
+            string[] path = name.Split('/', 2);
+            return Engine.s_objects.Where(go => go.name == path[0] && go.activeInHierarchy && go)
+                .Select(go => path.Length == 1 ? go : go.transform.Find(path[1])?.gameObject)
+                .FirstOrDefault(go => go != null && go.activeInHierarchy);
         }
     }
 
