@@ -12,6 +12,7 @@ public class Effect : MonoBehaviour
     private void Awake()
     {
         m_spriteAnim = GetComponent<SpriteAnim>();
+        m_audioCue = GetComponent<AudioCue>();
         
         if(Singleton<AudioManager>.Instance) {
             Singleton<AudioManager>.Get.Play(m_audioCue);

@@ -126,7 +126,9 @@ public class BattleTests : World
             Assert.Equal(targeted && tile.m_x != 1 || tile.m_y != 2 && targeted, tile.GetComponent<ShipTile>().m_damaged);
         }
         Assert.False(enemy.m_grid.GetTile(1, 2).GetComponent<ShipTile>().m_damaged);
-        Do("wait 0.6");
+        Do("wait 0.2");
+        Assert.NotNull(The<AudioManager>().transform.Find("CueFireSource"));
+        Do("wait 0.4");
         Assert.Empty(Object.FindObjectsOfType<Effect>());
     }
 
