@@ -120,6 +120,8 @@ namespace UnityEngine
                 {
                     b.m_started = true;
                     Call(b, "Start");
+                    // The application has focus from the start.
+                    Call(b, "OnApplicationFocus", true, true);
                 }
             }
             foreach (Behaviour b in Behaviours())
@@ -168,18 +170,6 @@ namespace UnityEngine
             }
             Array.Copy(Input.s_buttons, Input.s_previous, 3);
             Input.s_keysDown.Clear();
-        }
-
-        /// <summary>Sends OnApplicationFocus to every active behaviour.</summary>
-        public static void Focus(bool focus)
-        {
-            foreach (Behaviour b in Behaviours())
-            {
-                if (b.m_enabledState)
-                {
-                    Call(b, "OnApplicationFocus", focus, true);
-                }
-            }
         }
 
         static List<Behaviour> Behaviours()
