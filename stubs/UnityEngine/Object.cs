@@ -60,7 +60,7 @@ namespace UnityEngine
             return name + " (" + GetType().Name + ")";
         }
 
-        public static void Destroy(Object obj, float t = 0f)
+        public static void Destroy(Object obj)
         {
             if (obj)
             {
@@ -366,16 +366,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.s_invokes.Add(new Engine.PendingInvoke { m_target = this, m_method = methodName, m_due = Time.time + time });
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.s_invokes.RemoveAll(x => x.m_target == this && x.m_method == methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
