@@ -90,7 +90,7 @@ public class ButtonEffects : MonoBehaviour,
 
     void Update()
     {
-        if (m_colorTarget)
+        if (m_colorTarget && !m_down)
         {
             if (m_button.interactable)
             {

@@ -33,7 +33,7 @@ public static class StringExtensions
             {
                 if (source[i].Equals('/'))
                 {
-                    if (index >= 0)
+                    if (index >= 0 && index == i - 1)
                         return fromString.Substring(0, index); 
                     else
                     {

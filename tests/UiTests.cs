@@ -39,6 +39,8 @@ public class UiTests : World
         Assert.Equal(Color.red, play.GetComponent<Image>().color);
         Assert.Equal(new Vector3(0.95f, 0.95f, 0.95f), play.transform.localScale);
         Assert.Equal(new Vector2(0.5f, -0.5f), play.GetComponent<Shadow>().effectDistance);
+        Engine.Frame(0.1f);
+        Assert.Equal(Color.red, play.GetComponent<Image>().color);
         effects.OnPointerExit(null);
         Assert.Equal(Color.white, play.GetComponent<Image>().color);
         effects.OnPointerEnter(null);

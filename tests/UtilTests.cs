@@ -135,6 +135,8 @@ public class UtilTests : World
         Assert.Equal("ababab", "ab".Multiply(3));
         Assert.Equal("abc", " a b\tc ".RemoveWhitespace());
         Assert.Equal("x = 1; ", "x = 1; // one".RemoveSingleLineComments());
+        Assert.Equal("a = b / c; ", "a = b / c; // half".RemoveSingleLineComments());
+        Assert.Equal("path/to/x", "path/to/x".RemoveSingleLineComments());
         Assert.Equal("heLLo", "hello".ReplaceAt(2, 2, "LL"));
         Assert.Equal("heX", "hello".ReplaceAt(2, 9, "X"));
 
