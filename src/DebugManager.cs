@@ -126,6 +126,10 @@ public class DebugManager : Singleton<DebugManager>
                     nodes = node.m_children;
                 }
             }
+            else
+            {
+                break;
+            }
         }
     }
 

@@ -176,6 +176,7 @@ public class SDKManager : MonoBehaviour
                             ao.Call("UShowReward", ID);
                         }
                     }
+                    ao.Dispose();
                 }
             }
         }
@@ -193,6 +194,7 @@ public class SDKManager : MonoBehaviour
                 if (ao != null)
                 {
                     ao.Call("UQuitGame", ao);
+                    ao.Dispose();
                 }
             }
         }

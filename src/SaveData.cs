@@ -155,8 +155,14 @@ public class SaveData
         //save all data
         BinaryFormatter bf = new BinaryFormatter();
         FileStream file = File.Create(path);
-        bf.Serialize(file, m_data);
-        file.Close();
+        try
+        {
+            bf.Serialize(file, m_data);
+        }
+        finally
+        {
+            file.Close();
+        }
 
         return SaveResult.Success;
     }

@@ -196,6 +196,7 @@ public class ShipBattle : Singleton<ShipBattle>
                     if (PlayerPrefs.GetInt("dd") == 1)
                     {
                         m_lifeBars[0].transform.localScale = new Vector3(PlayerPrefs.GetFloat("blood"), 1, 1);
+                        PlayerPrefs.SetInt("dd", 0);
                     }
                 }
 
@@ -221,7 +222,7 @@ public class ShipBattle : Singleton<ShipBattle>
                             PlayerPrefs.SetInt("desCount", 1 + PlayerPrefs.GetInt("desCount"));
 
                             SetState(State.RemoveAIShip);
-                            PlayerPrefs.SetFloat("blood",Vector3.MoveTowards(m_lifeBars[0].transform.localScale, m_lifeBars[0].transform.localScale.WithX(1f - ratio), 2f * Time.deltaTime).x);
+                            PlayerPrefs.SetFloat("blood",Vector3.MoveTowards(m_lifeBars[0].transform.localScale, m_lifeBars[0].transform.localScale.WithX(1f - Mathf.InverseLerp(0, m_destroyRatioTarget, m_ships[0].GetDamagedPercentage())), 2f * Time.deltaTime).x);
                             Debug.LogError("存血量     " + PlayerPrefs.GetFloat("blood", 1));
                             Array.ForEach(m_easterEggs, x => x.SetActive(false));
 
@@ -394,7 +395,7 @@ public class ShipBattle : Singleton<ShipBattle>
     //复活   position     tile清除方法
     public void clearLine()
     {
-        for (int i = 0; i < GameObject.Find("TileArrow(Clone)").transform.childCount; i++)
+        for (int i = 0; GameObject.Find("TileArrow(Clone)") != null && i < GameObject.Find("TileArrow(Clone)").transform.childCount; i++)
         {
             Debug.LogError(GameObject.Find("TileArrow(Clone)").GetComponent<Transform>());
             if (GameObject.Find("TileArrow(Clone)").GetComponent<Transform>() != null)

@@ -51,6 +51,11 @@ public class TileAgent : MonoBehaviour
         }
         else if (target != m_current)
         {
+            // A finished path has already reported its last tile, which is now the start tile.
+            if (!IsPathing())
+            {
+                m_pathNodeTarget = null;
+            }
             m_path = CalculatePath(m_current, target);
             m_progressCallback = progressCallback;
             m_pathIndex = 0;
@@ -64,7 +69,7 @@ public class TileAgent : MonoBehaviour
     {
         m_path = null;
         m_pathIndex = -1;
-        m_pathNodeTarget = null;
+        m_pathNodeTarget = m_current;
         m_pathMovementPaused = false;
     }
 
@@ -176,7 +181,13 @@ public class TileAgent : MonoBehaviour
 
     private void OnDestroy()
     {
-        Destroy(m_arrow);
-        m_current.m_contains.Remove(this);
+        if (m_arrow)
+        {
+            Destroy(m_arrow.gameObject);
+        }
+        if (m_current)
+        {
+            m_current.m_contains.Remove(this);
+        }
     }
 }

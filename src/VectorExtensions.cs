@@ -28,7 +28,7 @@ public static class VectorExtensions
 
     public static Vector3 Change(this Vector3 org, object x = null, object y = null, object z = null)
     {
-        return new Vector3(x == null ? org.x : (float)x, y == null ? org.y : (float)y, z == null ? org.z : (float)z);
+        return new Vector3(x == null ? org.x : System.Convert.ToSingle(x), y == null ? org.y : System.Convert.ToSingle(y), z == null ? org.z : System.Convert.ToSingle(z));
     }
 
     public static Vector2 WithX(this Vector2 vec, float x)
@@ -79,11 +79,11 @@ public static class VectorExtensions
 
     public static Vector3 GetLongestDimension(this Vector3 vec)
     {
-        if (vec.x > vec.y && vec.x > vec.z)
+        if (vec.x >= vec.y && vec.x >= vec.z)
         {
             return new Vector3(vec.x, 0.0f, 0.0f);
         }
-        else if (vec.y > vec.x && vec.y > vec.z)
+        else if (vec.y > vec.x && vec.y >= vec.z)
         {
             return new Vector3(0.0f, vec.y, 0.0f);
         }

@@ -193,6 +193,7 @@ public class BattleTests : World
         string log = Output(() => Sink(Ship("EnemyShip")));
         Assert.Equal("击沉敌舰 <size=200>1</size>", GameObject.Find("Score").GetComponent<TextMesh>().text);
         Assert.Equal(1, PlayerPrefs.GetInt("desCount"));
+        Assert.Equal(1f, PlayerPrefs.GetFloat("blood"));
         Assert.NotNull(GameObject.Find("WinPanel"));
         Assert.Equal(0f, Time.timeScale);
         Assert.Contains("UShowMultipleNativeInterstitialAd", log);
@@ -234,7 +235,7 @@ public class BattleTests : World
         Do("wait 0.3");
         Assert.Equal(0f, player.GetDamagedPercentage());
         Assert.Equal(2, Crew(player).Length);
-        Assert.Equal(0, arrow.childCount);
+        Assert.True(arrow == null);
         Assert.Equal(0, PlayerPrefs.GetInt("fuhuo"));
 
         Sink(player);

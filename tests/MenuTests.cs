@@ -85,7 +85,7 @@ public class MenuTests : World
         Assert.Equal(0, PlayerPrefs.GetInt("CC"));
         Do("tap HelpClose");
         WaitFor(() => ShipBattle.Get.m_state == ShipBattle.State.Battle, 10f);
-        Do("wait 0.5");
+        Do("wait 0.03");
         Assert.InRange(GameObject.Find("PlayerLife").transform.localScale.x, 0.5f, 0.6f);
     }
 

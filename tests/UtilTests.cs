@@ -143,7 +143,9 @@ public class UtilTests : World
         Vector3 v = new Vector3(1f, 2f, 3f);
         Assert.Equal(new Vector3(9f, 2f, 0f), v.WithX(9f).WithZ(0f));
         Assert.Equal(new Vector3(1f, 5f, 3f), v.Change(null, 5f));
+        Assert.Equal(new Vector3(4f, 2f, 0.5f), v.Change(4, null, 0.5));
         Assert.Equal(new Vector3(0f, 0f, 3f), v.GetLongestDimension());
+        Assert.Equal(new Vector3(2f, 0f, 0f), new Vector3(2f, 2f, 1f).GetLongestDimension());
         Assert.Equal(new Vector3(0f, 1f, 0f), new Vector3(0f, 4f, 0f).NormalizeMagnitude(out float magnitude));
         Assert.Equal(4f, magnitude);
         Bounds enclosing = new[] { Vector3.zero, new Vector3(2f, -2f, 0f) }.GetEnclosingBounds();
