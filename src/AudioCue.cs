@@ -19,8 +19,8 @@ public class AudioCue : MonoBehaviour
         Singleton<AudioManager>.Get.Play(this, null);
     }
 
-    public void Play(Transform emmitter)
+    public void Play(Transform emitter)
     {
-        Singleton<AudioManager>.Get.Play(this, emmitter);
+        Singleton<AudioManager>.Get.Play(this, emitter);
     }
 }

@@ -22,9 +22,9 @@ public class Util
         // axis and then moved to world space, which respects rotation and scale.
         var localBounds = new Bounds(collider.center, collider.size);
 
-        var worldPos = GetRandomPositionWithinBounds(localBounds);
+        var localPos = GetRandomPositionWithinBounds(localBounds);
 
-        return collider.transform.TransformPoint(worldPos);
+        return collider.transform.TransformPoint(localPos);
     }
 
     public static Vector3 GetClosestPositionToBoxCollider(BoxCollider collider, Vector3 position)
@@ -39,8 +39,8 @@ public class Util
     {
         // Only root objects broadcast, since BroadcastMessage already reaches every child. A root
         // named EventSystem is skipped along with its whole subtree.
-        GameObject[] allGameObjecets = (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
-        foreach (GameObject go in allGameObjecets)
+        GameObject[] allGameObjects = (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+        foreach (GameObject go in allGameObjects)
         {
             if (go.name == "EventSystem")
             {
