@@ -72,7 +72,7 @@ public class Cannon : MonoBehaviour
 
 
     /// <summary>
-    /// No caller is shown, so this is presumably triggered as an animation event.
+    /// Called by an event on the fire animation.
     /// </summary>
     void AnimFire()
     {

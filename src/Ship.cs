@@ -505,8 +505,8 @@ public class Ship : MonoBehaviour
         Cannon cannon = null;
         if (cannon = obj.GetComponent<Cannon>())
         {
-            cannon.GetComponent<Cannon>().m_ship = this;
-            cannon.GetComponent<Cannon>().m_enemy = m_enemy;
+            cannon.m_ship = this;
+            cannon.m_enemy = m_enemy;
             m_cannons.Add(cannon);
         }
 

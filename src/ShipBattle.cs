@@ -124,9 +124,7 @@ public class ShipBattle : Singleton<ShipBattle>
 
     private void Update()
     {
-        // The help count is compared against the double 2d, which works through implicit
-        // int-to-double conversion.
-        if (PlayerPrefs.GetInt("help") == 2d) {
+        if (PlayerPrefs.GetInt("help") == 2) {
             HelpUI.SetActive(false);
         }
 
@@ -489,27 +487,27 @@ public class ShipBattle : Singleton<ShipBattle>
     /// <summary>
     /// Index of the help page, kept within 0 to 2.
     /// </summary>
-    int m=0;
+    int m_helpPage=0;
     public void HelpLeft() {
 
-        m--;
-        if (m <= 0) {
+        m_helpPage--;
+        if (m_helpPage <= 0) {
 
-            m = 0;
+            m_helpPage = 0;
 
         }
-        helpMain.sprite= helpImg[m];
+        helpMain.sprite= helpImg[m_helpPage];
 
     }
     public void HelpRight()
     {
-        m++;
-        if (m >= 2)
+        m_helpPage++;
+        if (m_helpPage >= 2)
         {
-            m = 2;
+            m_helpPage = 2;
 
         }
-        helpMain.sprite = helpImg[m];
+        helpMain.sprite = helpImg[m_helpPage];
 
     }
 }

@@ -33,12 +33,12 @@ public static class VectorExtensions
 
     public static Vector2 WithX(this Vector2 vec, float x)
     {
-        return new Vector3(x, vec.y);
+        return new Vector2(x, vec.y);
     }
 
     public static Vector2 WithY(this Vector2 vec, float y)
     {
-        return new Vector3(vec.x, y);
+        return new Vector2(vec.x, y);
     }
 
     public static Vector3 ToVector3(this Vector2 vec)
